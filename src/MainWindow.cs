@@ -420,8 +420,9 @@ namespace WinnyProtocolAnalyzer
 						}
 					} else if((this.settings.Keywords.Count != 0) && (iKeywordCount < this.settings.Keywords.Count)) {
 						if(this.settings.Keywords[iKeywordCount].Enable) {
-							Network.Write(CreateQuery(this.settings.Keywords[iKeywordCount++].Keywords, ""), stream, writeRC4);
+							Network.Write(CreateQuery(this.settings.Keywords[iKeywordCount].Keywords, ""), stream, writeRC4);
 						}
+						iKeywordCount++;
 						if(iKeywordCount <= this.settings.Keywords.Count) {
 							iClusterCount = 0;
 						}
