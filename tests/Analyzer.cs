@@ -21,6 +21,10 @@ namespace WinnyProtocolAnalyzer.Tests
 	/// </summary>
 	internal sealed class Analyzer : IDisposable
 	{
+		public const string Hash1 = "00112233445566778899AABBCCDDEEFF";
+		public const string Hash2 = "FFEEDDCCBBAA99887766554433221100";
+		public const string Hash3 = "0123456789ABCDEF0123456789ABCDEF";
+
 		public readonly string Folder = Path.Combine(Path.GetTempPath(), "wpa-" + Guid.NewGuid().ToString("N"));
 		public readonly int Port = FreePort();
 		public readonly MainWindow Window;

@@ -12,10 +12,6 @@ namespace WinnyProtocolAnalyzer.Tests
 {
 	public class ProgramTests
 	{
-		const string Hash1 = "00112233445566778899AABBCCDDEEFF";
-		const string Hash2 = "FFEEDDCCBBAA99887766554433221100";
-		const string Hash3 = "0123456789ABCDEF0123456789ABCDEF";
-
 		[Theory]
 		[InlineData(true, true, false, true, false, false)]
 		[InlineData(false, true, true, true, false, false)]
@@ -91,13 +87,13 @@ namespace WinnyProtocolAnalyzer.Tests
 			Directory.CreateDirectory(folder);
 			Data.Data data = new Data.Data(true, folder);
 			data.AddNode(new Node("127.0.0.5", 7005, false, false, 12.5f, new[] { "a", "b", "c" }));
-			data.AddKey(Analyzer.NewKey("file name.txt", Hash1, "tripabcdef"));
+			data.AddKey(Analyzer.NewKey("file name.txt", Analyzer.Hash1, "tripabcdef"));
 			data.Update(folder);
 
 			Data.Data loaded = new Data.Data(true, folder);
 			Assert.Equal("127.0.0.5:7005 12.5 a,b,c", string.Format("{0}:{1} {2} {3}", loaded.NodeList[0].EndPoint.IPAddress, loaded.NodeList[0].EndPoint.Port, loaded.NodeList[0].LineSpeed, string.Join(",", loaded.NodeList[0].ClusterWords)));
 			Key key = Assert.Single(loaded.KeyList);
-			Assert.Equal("127.0.0.7:7007 1234 " + Hash1 + " file name.txt tripabcdef", string.Format("{0}:{1} {2} {3} {4} {5}", key.EndPoint.IPAddress, key.EndPoint.Port, key.Length, key.Hash, key.Name, key.Trip));
+			Assert.Equal("127.0.0.7:7007 1234 " + Analyzer.Hash1 + " file name.txt tripabcdef", string.Format("{0}:{1} {2} {3} {4} {5}", key.EndPoint.IPAddress, key.EndPoint.Port, key.Length, key.Hash, key.Name, key.Trip));
 
 			Data.Data withoutKeys = new Data.Data(false, folder);
 			Assert.Single(withoutKeys.NodeList);
@@ -121,9 +117,9 @@ namespace WinnyProtocolAnalyzer.Tests
 		{
 			Data.Data data = new Data.Data(false, Path.GetTempPath() + Guid.NewGuid());
 			data.AddKey(new List<Key> {
-				Analyzer.NewKey("alpha beta", Hash1),
-				Analyzer.NewKey("alpha gamma beta", Hash2, "tripabcdef"),
-				Analyzer.NewKey("delta", Hash3),
+				Analyzer.NewKey("alpha beta", Analyzer.Hash1),
+				Analyzer.NewKey("alpha gamma beta", Analyzer.Hash2, "tripabcdef"),
+				Analyzer.NewKey("delta", Analyzer.Hash3),
 			});
 			Func<string, string, string> names = (words, trip) => string.Join(";", data.GetKey(words, trip).ConvertAll(k => k.Name));
 
@@ -140,9 +136,9 @@ namespace WinnyProtocolAnalyzer.Tests
 		public void DuplicateKeysAndNodesAreNotListedTwice()
 		{
 			Data.Data data = new Data.Data(false, Path.GetTempPath() + Guid.NewGuid());
-			Assert.Equal(0, data.AddKey(Analyzer.NewKey("first", Hash1)));
-			Assert.Equal(-1, data.AddKey(Analyzer.NewKey("same hash", Hash1)));
-			data.AddKey(new List<Key> { Analyzer.NewKey("again", Hash1), Analyzer.NewKey("other", Hash2) });
+			Assert.Equal(0, data.AddKey(Analyzer.NewKey("first", Analyzer.Hash1)));
+			Assert.Equal(-1, data.AddKey(Analyzer.NewKey("same hash", Analyzer.Hash1)));
+			data.AddKey(new List<Key> { Analyzer.NewKey("again", Analyzer.Hash1), Analyzer.NewKey("other", Analyzer.Hash2) });
 			Assert.Equal(new[] { "first", "other" }, data.KeyList.ConvertAll(k => k.Name));
 
 			data.AddNode(new Node(new EndPoint("127.0.0.5", 7005, false)));

@@ -10,9 +10,6 @@ namespace WinnyProtocolAnalyzer.Tests
 {
 	public class SessionTests
 	{
-		const string Hash1 = "00112233445566778899AABBCCDDEEFF";
-		const string Hash2 = "FFEEDDCCBBAA99887766554433221100";
-
 		/// <summary>
 		/// Reads messages until one starts with command and satisfies match.
 		/// </summary>
@@ -37,7 +34,7 @@ namespace WinnyProtocolAnalyzer.Tests
 		public void PeerFinishesHandshakeAndDiffusionQueryRequestIsAnsweredWithKeys()
 		{
 			using(Analyzer analyzer = new Analyzer()) {
-				analyzer.Data.AddKey(Analyzer.NewKey("shared.txt", Hash1));
+				analyzer.Data.AddKey(Analyzer.NewKey("shared.txt", Analyzer.Hash1));
 				analyzer.Start();
 				Peer.Peer peer = analyzer.Connect();
 				ReceiveUntil(peer, 0x0A);
@@ -45,7 +42,7 @@ namespace WinnyProtocolAnalyzer.Tests
 				byte[] reply = ReceiveUntil(peer, 0x0D);
 
 				Assert.Equal(1, BitConverter.ToInt16(reply, 28));
-				Assert.Contains(Hash1, Hex(reply));
+				Assert.Contains(Analyzer.Hash1, Hex(reply));
 				Assert.Contains(analyzer.Grid("NodeList"), row => row.StartsWith("127.0.0.1|") && row.Contains("|1000|"));
 				Assert.Contains(analyzer.Grid("MessageView"), row => row.Contains("10: 拡散クエリ送信要求"));
 			}
@@ -68,16 +65,16 @@ namespace WinnyProtocolAnalyzer.Tests
 		public void QueryRequestIsAnsweredWithTheMatchingKeys()
 		{
 			using(Analyzer analyzer = new Analyzer()) {
-				analyzer.Data.AddKey(Analyzer.NewKey("alpha movie", Hash1));
-				analyzer.Data.AddKey(Analyzer.NewKey("beta music", Hash2));
+				analyzer.Data.AddKey(Analyzer.NewKey("alpha movie", Analyzer.Hash1));
+				analyzer.Data.AddKey(Analyzer.NewKey("beta music", Analyzer.Hash2));
 				analyzer.Start();
 				Peer.Peer peer = analyzer.Connect();
 				peer.Send(Peer.Peer.QueryRequest("alpha", 77));
 				byte[] reply = ReceiveUntil(peer, 0x0D, m => m[1] == 0x01);
 
 				Assert.Equal(77, BitConverter.ToInt32(reply, 5));
-				Assert.Contains(Hash1, Hex(reply));
-				Assert.DoesNotContain(Hash2, Hex(reply));
+				Assert.Contains(Analyzer.Hash1, Hex(reply));
+				Assert.DoesNotContain(Analyzer.Hash2, Hex(reply));
 				Assert.Contains("127.0.0.1|alpha", analyzer.Grid("QueryList"));
 			}
 		}
@@ -131,12 +128,12 @@ namespace WinnyProtocolAnalyzer.Tests
 			using(Analyzer analyzer = new Analyzer()) {
 				analyzer.Start();
 				Peer.Peer peer = analyzer.Connect();
-				peer.Send(QuerySend(0, 1, "", new[] { new IPEndPoint(IPAddress.Parse("127.0.0.1"), 7100) }, KeyRecord("received file", Hash1)));
+				peer.Send(QuerySend(0, 1, "", new[] { new IPEndPoint(IPAddress.Parse("127.0.0.1"), 7100) }, KeyRecord("received file", Analyzer.Hash1)));
 				Analyzer.Pump(() => analyzer.Data.KeyList.Count == 1);
 				Key key = analyzer.Data.KeyList[0];
-				Assert.Equal("127.0.0.8:7008 4321 " + Hash1 + " received file", string.Format("{0}:{1} {2} {3} {4}", key.EndPoint.IPAddress, key.EndPoint.Port, key.Length, key.Hash, key.Name));
+				Assert.Equal("127.0.0.8:7008 4321 " + Analyzer.Hash1 + " received file", string.Format("{0}:{1} {2} {3} {4}", key.EndPoint.IPAddress, key.EndPoint.Port, key.Length, key.Hash, key.Name));
 				Analyzer.Pump(() => analyzer.Grid("FileList").Count == 1);
-				Assert.Equal("127.0.0.8|7008||received file|4321|" + Hash1, analyzer.Grid("FileList")[0]);
+				Assert.Equal("127.0.0.8|7008||received file|4321|" + Analyzer.Hash1, analyzer.Grid("FileList")[0]);
 				Assert.Contains(analyzer.Data.NodeList, node => node.EndPoint.IPAddress == "127.0.0.1" && node.EndPoint.Port == 7100);
 			}
 		}
@@ -145,7 +142,7 @@ namespace WinnyProtocolAnalyzer.Tests
 		public void SearchIsForwardedToTheOtherPeerWithTheRouteExtended()
 		{
 			using(Analyzer analyzer = new Analyzer()) {
-				analyzer.Data.AddKey(Analyzer.NewKey("gamma video", Hash1));
+				analyzer.Data.AddKey(Analyzer.NewKey("gamma video", Analyzer.Hash1));
 				analyzer.Start();
 				Peer.Peer source = analyzer.Connect("127.0.0.2");
 				Peer.Peer other = analyzer.Connect("127.0.0.3");
@@ -158,7 +155,7 @@ namespace WinnyProtocolAnalyzer.Tests
 				Assert.Equal("7F000002", Hex(forwarded).Substring(27 * 2, 8));
 				Assert.Equal(analyzer.Port, BitConverter.ToUInt16(forwarded, 27 + 6 + 4));
 				Assert.Equal(1, BitConverter.ToInt16(forwarded, 27 + 12));
-				Assert.Contains(Hash1, Hex(forwarded));
+				Assert.Contains(Analyzer.Hash1, Hex(forwarded));
 				Assert.Contains("127.0.0.2|gamma", analyzer.Grid("QueryList"));
 			}
 		}
