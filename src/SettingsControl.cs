@@ -45,17 +45,27 @@ namespace WinnyProtocolAnalyzer
 		}
 
 		/// <summary>
+		/// 入力済みのクラスタワード候補
+		/// </summary>
+		private List<string> ClusterCandidates()
+		{
+			List<string> candidates = new List<string>();
+			foreach(DataGridViewRow row in ClusterList.Rows) {
+				if(!row.IsNewRow && !string.IsNullOrEmpty((string)row.Cells[0].Value)) {
+					candidates.Add((string)row.Cells[0].Value);
+				}
+			}
+			return candidates;
+		}
+
+		/// <summary>
 		/// クラスタワード候補を選択肢に反映
 		/// </summary>
 		private void ClusterWordComboBox_DropDown(object sender, EventArgs e)
 		{
 			ComboBox comboBox = (ComboBox)sender;
 			comboBox.Items.Clear();
-			foreach(DataGridViewRow row in ClusterList.Rows) {
-				if(!row.IsNewRow && !string.IsNullOrEmpty((string)row.Cells[0].Value)) {
-					comboBox.Items.Add((string)row.Cells[0].Value);
-				}
-			}
+			comboBox.Items.AddRange(ClusterCandidates().ToArray());
 		}
 
 		/// <summary>
@@ -80,13 +90,7 @@ namespace WinnyProtocolAnalyzer
 				}
 			}
 			settings.Keywords = keywords;
-			List<Cluster> clusters = new List<Cluster>();
-			foreach(DataGridViewRow row in ClusterList.Rows) {
-				if(!row.IsNewRow && !string.IsNullOrEmpty((string)row.Cells[0].Value)) {
-					clusters.Add(new Cluster() { ClusterWord = (string)row.Cells[0].Value });
-				}
-			}
-			settings.Clusters = clusters;
+			settings.Clusters = ClusterCandidates().ConvertAll(word => new Cluster() { ClusterWord = word });
 			settings.ClusterWords = new string[] { ClusterWord1ComboBox.Text, ClusterWord2ComboBox.Text, ClusterWord3ComboBox.Text };
 
 			/* データ */
