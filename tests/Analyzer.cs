@@ -30,12 +30,14 @@ namespace WinnyProtocolAnalyzer.Tests
 		public readonly MainWindow Window;
 
 		/// <summary>
-		/// Writes Settings.xml (after adjust) and a Noderef.txt naming nodeRefPort, then opens the window.
+		/// Writes a Noderef.txt naming nodeRefPort and Settings.xml (after adjust, which runs in the
+		/// working folder), then opens the window.
 		/// </summary>
 		public Analyzer(Action<Settings> adjust = null, int nodeRefPort = 1)
 		{
 			Directory.CreateDirectory(Folder);
 			Environment.CurrentDirectory = Folder;
+			File.WriteAllText("Noderef.txt", NodeRefLine("127.0.0.1:" + nodeRefPort) + "\n");
 			Settings settings = new Settings() { Port = this.Port };
 			if(adjust != null) {
 				adjust(settings);
@@ -43,7 +45,6 @@ namespace WinnyProtocolAnalyzer.Tests
 			using(FileStream stream = new FileStream("Settings.xml", FileMode.Create)) {
 				new XmlSerializer(typeof(Settings)).Serialize(stream, settings);
 			}
-			File.WriteAllText("Noderef.txt", NodeRefLine("127.0.0.1:" + nodeRefPort) + "\n");
 			Window = new MainWindow();
 			Window.Show();
 			Pump(() => Data.NodeList.Count > 0 && Grid("NodeView").Count > 0 && Find<Button>("StartButton").Enabled);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
@@ -38,6 +40,22 @@ namespace WinnyProtocolAnalyzer.Tests
 			using(Analyzer analyzer = new Analyzer(nodeRefPort: 7123)) {
 				Assert.Equal("127.0.0.1:7123", analyzer.Data.NodeList[0].EndPoint.IPAddress + ":" + analyzer.Data.NodeList[0].EndPoint.Port);
 				Assert.Equal(new List<string> { "127.0.0.1|7123" }, analyzer.Grid("NodeView"));
+			}
+		}
+
+		[Fact]
+		public void ReverseResolutionNamesNodesThroughTheNslookupStandIn()
+		{
+			string standIn = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/nslookup/nslookup"));
+			using(Analyzer analyzer = new Analyzer(settings => {
+				settings.ReverseResolution = true;
+				File.WriteAllText("Noderef.txt", Analyzer.NodeRefLine("10.1.2.3:6000") + "\n" + Analyzer.NodeRefLine("127.0.0.1:7102") + "\n");
+				// The README's steps for placing the stand-in in the working folder.
+				Process.Start(new ProcessStartInfo("sh", "-c \"mkdir -p 'C:\\' C:/Windows/System32 && cp '" + standIn + "' C:/Windows/System32/nslookup.exe && ln -s C:/Windows/System32/nslookup.exe 'C:\\Windows\\System32\\nslookup.exe'\"") { UseShellExecute = false }).WaitForExit();
+			})) {
+				Analyzer.Pump(() => analyzer.Data.NodeList.Count == 2);
+				Assert.Equal(new[] { "10.1.2.3", "localhost" }, analyzer.Data.NodeList.Select(node => node.EndPoint.Point));
+				Assert.Equal(new List<string> { "10.1.2.3|6000", "localhost|7102" }, analyzer.Grid("NodeView"));
 			}
 		}
 
