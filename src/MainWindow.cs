@@ -68,6 +68,8 @@ namespace WinnyProtocolAnalyzer
 		{
 			// コンポーネントの初期化
 			InitializeComponent();
+			// ハンドルの作成（Load で起動するスレッドが Invoke を経てコントロールを操作するように）
+			CreateHandle();
 		}
 
 		#region クライアント

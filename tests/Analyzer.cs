@@ -31,9 +31,9 @@ namespace WinnyProtocolAnalyzer.Tests
 
 		/// <summary>
 		/// Writes a Noderef.txt naming nodeRefPort and Settings.xml (after adjust, which runs in the
-		/// working folder), then opens the window.
+		/// working folder), then opens the window, with load handled after the window's own Load.
 		/// </summary>
-		public Analyzer(Action<Settings> adjust = null, int nodeRefPort = 1)
+		public Analyzer(Action<Settings> adjust = null, int nodeRefPort = 1, EventHandler load = null)
 		{
 			Directory.CreateDirectory(Folder);
 			Environment.CurrentDirectory = Folder;
@@ -46,6 +46,7 @@ namespace WinnyProtocolAnalyzer.Tests
 				new XmlSerializer(typeof(Settings)).Serialize(stream, settings);
 			}
 			Window = new MainWindow();
+			Window.Load += load;
 			Window.Show();
 			Pump(() => Data.NodeList.Count > 0 && Grid("NodeView").Count > 0 && Find<Button>("StartButton").Enabled);
 		}

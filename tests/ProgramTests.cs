@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using NATUPNPLib;
 using WinnyProtocolAnalyzer.Data;
@@ -40,6 +41,17 @@ namespace WinnyProtocolAnalyzer.Tests
 			using(Analyzer analyzer = new Analyzer(nodeRefPort: 7123)) {
 				Assert.Equal("127.0.0.1:7123", analyzer.Data.NodeList[0].EndPoint.IPAddress + ":" + analyzer.Data.NodeList[0].EndPoint.Port);
 				Assert.Equal(new List<string> { "127.0.0.1|7123" }, analyzer.Grid("NodeView"));
+			}
+		}
+
+		[Fact]
+		public void ThreadsStartedWhileTheWindowLoadsMustInvokeOnIt()
+		{
+			bool? invokeRequired = null;
+			using(Analyzer analyzer = new Analyzer(load: (sender, e) => {
+				Task.Run(() => invokeRequired = ((Control)sender).InvokeRequired).Wait();
+			})) {
+				Assert.True(invokeRequired);
 			}
 		}
 
