@@ -1594,6 +1594,8 @@ namespace WinnyProtocolAnalyzer
 			} catch(Exception) {
 			}
 
+			// プログレスバーの破棄（終了時のファイナライザでの二重破棄を避けるため）
+			this.ProgressBar.Dispose();
 			System.Environment.Exit(0);
 		}
 
