@@ -134,6 +134,7 @@ namespace WinnyProtocolAnalyzer
             p.WaitForExit();
 
             String result = p.StandardOutput.ReadToEnd();
+            p.Close();
 
             return Domains.ParseResult(result, ipAddress);
         }

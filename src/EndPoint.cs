@@ -72,7 +72,8 @@ namespace WinnyProtocolAnalyzer
             }
             else
             {
-                this.Point = Domains.GetNodeEndPoint(IPAddress, true);
+                // A host name that is not an address is kept as it is.
+                this.Point = Domains.GetNodeEndPoint(IPAddressString, true);
                 this.Domain = GetDomain(this.Point);
             }
 

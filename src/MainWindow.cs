@@ -60,6 +60,8 @@ namespace WinnyProtocolAnalyzer
 
 		object queryQueueLock = new object();
 
+		System.Threading.Timer queryQueueTimer;
+
 		ReaderWriterLock connectionsLock = new ReaderWriterLock();
 
 		#endregion
@@ -153,6 +155,7 @@ namespace WinnyProtocolAnalyzer
 					}
 				}
 			} catch {
+				((TcpClient)((object[])ar.AsyncState)[1]).Close();
 			}
 		}
 
@@ -376,8 +379,11 @@ namespace WinnyProtocolAnalyzer
 										forwardQuery.Add(0x05);
 									}
 
-									lock(queryQueueLock) {
-										queryQueue.Add(new Query(remoteNode.EndPoint, destination, forwardQuery.ToArray()));
+									// 経路の先頭が自ノードの応答は転送先がないため送らない
+									if(destination != null) {
+										lock(queryQueueLock) {
+											queryQueue.Add(new Query(remoteNode.EndPoint, destination, forwardQuery.ToArray()));
+										}
 									}
 									AddMessageView(remoteNode.EndPoint.Point, "13: クエリ送信", string.Format("キーワード: {0}, トリップ: {1}, キー数: {2}", strKeywords, strTrip, iKeyCount));
 									break;
@@ -396,16 +402,16 @@ namespace WinnyProtocolAnalyzer
 
 					// キューに溜まったクエリの送信
 					if(queryQueue.Count != 0) {
-						Query sentQuery = null;
+						List<Query> sentQueries = new List<Query>();
 						lock(queryQueueLock) {
 							foreach(Query Query in queryQueue) {
-								if(((Query.Destination.IPAddress == remoteNode.EndPoint.IPAddress) && (Query.Source.IPAddress != remoteNode.EndPoint.IPAddress)) ||
+								if((Query.Destination.IPAddress == remoteNode.EndPoint.IPAddress) ||
 									((Query.Destination.Point == "") && (Query.Destination.IPAddress == "") && (Query.Source.IPAddress != remoteNode.EndPoint.IPAddress))) {
-									sentQuery = Query;
+									sentQueries.Add(Query);
 									Network.Write(Query.Data, stream, writeRC4);
 								}
 							}
-							queryQueue.Remove(sentQuery);
+							queryQueue.RemoveAll(sentQueries.Contains);
 						}
 					}
 
@@ -540,11 +546,17 @@ namespace WinnyProtocolAnalyzer
 			query.AddRange(BitConverter.GetBytes(iQueryID));
 			query.Add((byte)Encoding.Default.GetByteCount(sKeywords));
 			query.AddRange(Encoding.Default.GetBytes(sKeywords));
-			query.AddRange(Encoding.Default.GetBytes(sTrip));
+			if(string.IsNullOrEmpty(sTrip)) {
+				query.AddRange(new byte[11]);
+			} else {
+				query.AddRange(Encoding.Default.GetBytes(sTrip));
+				query.Add(0x00);
+			}
 			query.Add(0x01);
 			query.AddRange(this.localIPAddress.GetAddressBytes());
 			query.AddRange(BitConverter.GetBytes((ushort)this.settings.Port));
 			List<Key> keyList = this.Data.GetKey(sKeywords, sTrip);
+			query.AddRange(BitConverter.GetBytes((short)keyList.Count));
 			for(int i = 0; i < keyList.Count; i++) {
 				query.AddRange(IPAddress.Parse(keyList[i].EndPoint.IPAddress).GetAddressBytes());
 				query.AddRange(BitConverter.GetBytes((short)keyList[i].EndPoint.Port));
@@ -950,7 +962,7 @@ namespace WinnyProtocolAnalyzer
 					iOffset += 2;
 					int iLength = BitConverter.ToInt32(aobBuffer, iOffset);
 					if(iLength < 0) {
-						return;
+						break;
 					}
 					iOffset += 4;
 					byte[] hashBytes = new byte[16];
@@ -1051,12 +1063,16 @@ namespace WinnyProtocolAnalyzer
 			try {
 				do {
 					if((listener == null ) || ( ( (IPEndPoint)listener.Server.LocalEndPoint ).Port != this.settings.Port ) ) {
+						TcpListener oldListener = listener;
 						listener = new TcpListener(IPAddress.Any, this.settings.Port);
 						if(this.settings.UPnP == true) {
-							if((IPEndPoint)listener.Server.LocalEndPoint != null) {
-								UPnP.RemovePortMapping(((IPEndPoint)listener.Server.LocalEndPoint).Port);
+							if(oldListener != null) {
+								UPnP.RemovePortMapping(((IPEndPoint)oldListener.Server.LocalEndPoint).Port);
 							}
 							UPnP.AddPortMapping(this.settings.Port);
+						}
+						if(oldListener != null) {
+							oldListener.Stop();
 						}
 						listener.Start();
 						listener.BeginAcceptTcpClient(new AsyncCallback(ListenerCallback), listener);
@@ -1073,7 +1089,9 @@ namespace WinnyProtocolAnalyzer
 			analyzing = true;
 			new Thread(new ParameterizedThreadStart(Server)) { Name = "Server Start Thread" }.Start(); // サーバー動作
 			new Thread(new ParameterizedThreadStart(Client)) { Name = "Client Thread" }.Start(); // クライアント動作
-			new System.Threading.Timer(new TimerCallback(QueryQueueControl), null, 60000, 60000);
+			if(queryQueueTimer == null) {
+				queryQueueTimer = new System.Threading.Timer(new TimerCallback(QueryQueueControl), null, 60000, 60000);
+			}
 		}
 
 		// 解析停止
@@ -1583,7 +1601,9 @@ namespace WinnyProtocolAnalyzer
 			UPnP.RemovePortMapping(this.settings.Port);
 
 			// データファイル出力
-			this.Data.Update(this.settings.DataFolder);
+			if(this.Data.Update(this.settings.DataFolder) != 0) {
+				MessageBox.Show("データファイルの保存に失敗しました", "Winny Protocol Analyzer", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
 
 			// 設定
 			try {

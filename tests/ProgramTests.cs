@@ -61,13 +61,14 @@ namespace WinnyProtocolAnalyzer.Tests
 			string standIn = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/nslookup/nslookup"));
 			using(Analyzer analyzer = new Analyzer(settings => {
 				settings.ReverseResolution = true;
-				File.WriteAllText("Noderef.txt", Analyzer.NodeRefLine("10.1.2.3:6000") + "\n" + Analyzer.NodeRefLine("127.0.0.1:7102") + "\n");
+				File.WriteAllText("Noderef.txt", Analyzer.NodeRefLine("node.ex.ne.jp:6001") + "\n" + Analyzer.NodeRefLine("10.1.2.3:6000") + "\n" + Analyzer.NodeRefLine("127.0.0.1:7102") + "\n");
 				// The README's steps for placing the stand-in in the working folder.
 				Process.Start(new ProcessStartInfo("sh", "-c \"mkdir -p 'C:\\' C:/Windows/System32 && cp '" + standIn + "' C:/Windows/System32/nslookup.exe && ln -s C:/Windows/System32/nslookup.exe 'C:\\Windows\\System32\\nslookup.exe'\"") { UseShellExecute = false }).WaitForExit();
 			})) {
-				Analyzer.Pump(() => analyzer.Data.NodeList.Count == 2);
-				Assert.Equal(new[] { "10.1.2.3", "localhost" }, analyzer.Data.NodeList.Select(node => node.EndPoint.Point));
-				Assert.Equal(new List<string> { "10.1.2.3|6000", "localhost|7102" }, analyzer.Grid("NodeView"));
+				Analyzer.Pump(() => analyzer.Data.NodeList.Count == 3);
+				Assert.Equal(new[] { "node.ex.ne.jp", "10.1.2.3", "localhost" }, analyzer.Data.NodeList.Select(node => node.EndPoint.Point));
+				Assert.Equal("ex", analyzer.Data.NodeList[0].EndPoint.Domain);
+				Assert.Equal(new List<string> { "node.ex.ne.jp|6001", "10.1.2.3|6000", "localhost|7102" }, analyzer.Grid("NodeView"));
 			}
 		}
 
@@ -128,6 +129,17 @@ namespace WinnyProtocolAnalyzer.Tests
 			Data.Data withoutKeys = new Data.Data(false, folder);
 			Assert.Single(withoutKeys.NodeList);
 			Assert.Empty(withoutKeys.KeyList);
+
+			// 書き出せないキーがあれば失敗を返し, 以前のファイルは残る
+			loaded.AddKey(Analyzer.NewKey("other", Analyzer.Hash2, "trip\uD800"));
+			Assert.NotEqual(0, loaded.Update(folder));
+			Assert.Single(new Data.Data(true, folder).KeyList);
+
+			// 壊れた Nodes.xml があっても Keys.xml は読み込まれる
+			File.WriteAllText(Path.Combine(folder, "Nodes.xml"), "<ArrayOfNode><Node>");
+			Data.Data broken = new Data.Data(true, folder);
+			Assert.Empty(broken.NodeList);
+			Assert.Single(broken.KeyList);
 		}
 
 		[Fact]

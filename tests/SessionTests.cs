@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using WinnyProtocolAnalyzer.Data;
 using Xunit;
 
@@ -73,6 +74,10 @@ namespace WinnyProtocolAnalyzer.Tests
 				byte[] reply = ReceiveUntil(peer, 0x0D, m => m[1] == 0x01);
 
 				Assert.Equal(77, BitConverter.ToInt32(reply, 5));
+				// キーワード 5 バイトの後にトリップ 11 バイト, 経路 1 ノード, キー数
+				Assert.Equal(new byte[11], new ArraySegment<byte>(reply, 15, 11));
+				Assert.Equal(1, reply[26]);
+				Assert.Equal(1, BitConverter.ToInt16(reply, 33));
 				Assert.Contains(Analyzer.Hash1, Hex(reply));
 				Assert.DoesNotContain(Analyzer.Hash2, Hex(reply));
 				Assert.Contains("127.0.0.1|alpha", analyzer.Grid("QueryList"));
@@ -157,6 +162,54 @@ namespace WinnyProtocolAnalyzer.Tests
 				Assert.Equal(1, BitConverter.ToInt16(forwarded, 27 + 12));
 				Assert.Contains(Analyzer.Hash1, Hex(forwarded));
 				Assert.Contains("127.0.0.2|gamma", analyzer.Grid("QueryList"));
+			}
+		}
+
+		[Fact]
+		public void SearchAtTheRouteLimitIsAnsweredAndAReplyToThisNodeIsNotForwarded()
+		{
+			using(Analyzer analyzer = new Analyzer()) {
+				analyzer.Data.AddKey(Analyzer.NewKey("gamma video", Analyzer.Hash1));
+				analyzer.Start();
+				Peer.Peer source = analyzer.Connect("127.0.0.2");
+				List<IPEndPoint> route = new List<IPEndPoint>();
+				for(int i = 1; i <= 7; i++) {
+					route.Add(new IPEndPoint(IPAddress.Parse("192.0.2." + i), 7200));
+				}
+				source.Send(QuerySend(0, 0, "gamma", route.ToArray()));
+				byte[] reply = ReceiveUntil(source, 0x0D, m => m[1] == 0x01);
+				Assert.Equal(8, reply[26]);
+				Assert.Contains(Analyzer.Hash1, Hex(reply));
+
+				// 経路の先頭が自ノードの応答: 転送先はなく, 接続は続く
+				source.Send(QuerySend(1, 0, "gamma", new[] { new IPEndPoint(IPAddress.Loopback, analyzer.Port), route[0] }));
+				source.Send(new byte[] { 0x0A });
+				ReceiveUntil(source, 0x0D, m => m[2] == 0x01);
+			}
+		}
+
+		[Fact]
+		public void QueuedSearchesAreSentOnceEach()
+		{
+			using(Analyzer analyzer = new Analyzer()) {
+				analyzer.Start();
+				Peer.Peer source = analyzer.Connect("127.0.0.2");
+				IPEndPoint[] route = { new IPEndPoint(IPAddress.Parse("192.0.2.50"), 7200) };
+				source.Send(QuerySend(0, 0, "gamma", route));
+				source.Send(QuerySend(0, 0, "delta", route));
+				Analyzer.Pump(() => analyzer.Grid("QueryList").Contains("127.0.0.2|delta"));
+				Peer.Peer other = analyzer.Connect("127.0.0.3");
+				Analyzer.Run(() => { Thread.Sleep(1500); return 0; });
+				other.Send(new byte[] { 0x0A });
+				// 拡散クエリ(応答)までに届いたもの: 送信要求と, 検索が一度ずつ
+				List<string> received = Analyzer.Run(() => {
+					List<string> messages = new List<string>();
+					for(byte[] m = other.Receive(); !(m[0] == 0x0D && m[2] == 0x01); m = other.Receive()) {
+						messages.Add(m[0] == 0x0D ? Encoding.Default.GetString(m, 10, m[9]) : m[0].ToString("X2"));
+					}
+					return messages;
+				});
+				Assert.Equal(new[] { "0A", "gamma", "delta" }, received);
 			}
 		}
 

@@ -39,8 +39,8 @@ namespace WinnyProtocolAnalyzer.Data
         /// </summary>
         private int DataDeserialize(bool readData, String dataPath)
         {
-            // Result: 0 when both files load or are absent, -1 per list whose file threw
-            // SerializationException (so -2 if both did), or -3 from the outer handler.
+            // Result: 0 when both files load or are absent, -1 per list whose file could not be
+            // deserialized (so -2 if both), or -3 from the outer handler.
             int iError = 0;
 
             try
@@ -66,12 +66,10 @@ namespace WinnyProtocolAnalyzer.Data
                             try
                             {
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Node>));
-                                // XmlSerializer reports malformed XML as
-                                // InvalidOperationException, not SerializationException, so that
-                                // case reaches the outer handler and returns -3.
+                                // XmlSerializer reports malformed XML as InvalidOperationException.
                                 this.NodeList = (List<Node>)serializer.Deserialize(fileStream);
                             }
-                            catch (System.Runtime.Serialization.SerializationException)
+                            catch (InvalidOperationException)
                             {
                                 this.NodeList = new List<Node>();
                                 iError--;
@@ -106,7 +104,7 @@ namespace WinnyProtocolAnalyzer.Data
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Key>));
                                 this.KeyList = (List<Key>)serializer.Deserialize(fileStream);
                             }
-                            catch(System.Runtime.Serialization.SerializationException)
+                            catch(InvalidOperationException)
                             {
                                 this.KeyList = new List<Key>();
                                 iError--;
@@ -143,6 +141,8 @@ namespace WinnyProtocolAnalyzer.Data
         /// </summary>
         private int DataSerialize(String dataPath)
         {
+            // Result: 0 when each list is written or empty, -1 per list that could not be
+            // serialized (its file is left as it was), or -3 when a file could not be written.
             int iError = 0;
 
             try
@@ -152,20 +152,20 @@ namespace WinnyProtocolAnalyzer.Data
                 if (this.NodeList.Count > 0)
                 {
                     // Serialize listNodes
-                    using (FileStream fileStream = new FileStream(dataPath + @"\Nodes.xml", FileMode.Create, FileAccess.Write))
+                    using (MemoryStream memoryStream = new MemoryStream())
                     {
                         try
                         {
-                            // FileMode.Create has already truncated the file before this lock is
-                            // taken. A reader lock is enough because the list is only read while
-                            // it is written out.
+                            // The file is written only once the whole list is serialized. A reader
+                            // lock is enough because the list is only read while it is written out.
                             this.NodeListLock.AcquireReaderLock(-1);
                             try
                             {
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Node>));
-                                serializer.Serialize(fileStream, this.NodeList);
+                                serializer.Serialize(memoryStream, this.NodeList);
+                                File.WriteAllBytes(dataPath + @"\Nodes.xml", memoryStream.ToArray());
                             }
-                            catch(System.Runtime.Serialization.SerializationException)
+                            catch(InvalidOperationException)
                             {
                                 iError--;
                             }
@@ -181,7 +181,7 @@ namespace WinnyProtocolAnalyzer.Data
                 if (this.KeyList.Count > 0)
                 {
                     // Serialize listKeys
-                    using (FileStream fileStream = new FileStream(dataPath + @"\Keys.xml", FileMode.Create, FileAccess.Write))
+                    using (MemoryStream memoryStream = new MemoryStream())
                     {
                         try
                         {
@@ -189,9 +189,10 @@ namespace WinnyProtocolAnalyzer.Data
                             try
                             {
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Key>));
-                                serializer.Serialize(fileStream, this.KeyList);
+                                serializer.Serialize(memoryStream, this.KeyList);
+                                File.WriteAllBytes(dataPath + @"\Keys.xml", memoryStream.ToArray());
                             }
-                            catch(System.Runtime.Serialization.SerializationException)
+                            catch(InvalidOperationException)
                             {
                                 iError--;
                             }
@@ -205,9 +206,9 @@ namespace WinnyProtocolAnalyzer.Data
             }
             catch (Exception)
             {
+                return -3;
             }
 
-            // Other exceptions are swallowed, so callers see 0 even when the write failed.
             return iError;
         }
 
@@ -215,10 +216,10 @@ namespace WinnyProtocolAnalyzer.Data
         /// Update Data
         /// </summary>
         /// <param name="dataPath"></param>
-        public void Update(String dataPath)
+        /// <returns>0: success, otherwise as DataSerialize</returns>
+        public int Update(String dataPath)
         {
-            // The status code is ignored, so callers of Update are not told about a failed save.
-            this.DataSerialize(dataPath);
+            return this.DataSerialize(dataPath);
         }
 
         /// <summary>
