@@ -61,8 +61,8 @@ namespace WinnyProtocolAnalyzer.Data
                     {
                         try
                         {
-                            // Infinite timeout (-1): this waits until the writer lock is granted.
-                            this.NodeListLock.AcquireWriterLock(-1);
+                            // Infinite timeout: this waits until the writer lock is granted.
+                            this.NodeListLock.AcquireWriterLock(Timeout.Infinite);
                             try
                             {
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Node>));
@@ -98,7 +98,7 @@ namespace WinnyProtocolAnalyzer.Data
                     {
                         try
                         {
-                            this.KeyListLock.AcquireWriterLock(-1);
+                            this.KeyListLock.AcquireWriterLock(Timeout.Infinite);
                             try
                             {
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Key>));
@@ -158,7 +158,7 @@ namespace WinnyProtocolAnalyzer.Data
                         {
                             // The file is written only once the whole list is serialized. A reader
                             // lock is enough because the list is only read while it is written out.
-                            this.NodeListLock.AcquireReaderLock(-1);
+                            this.NodeListLock.AcquireReaderLock(Timeout.Infinite);
                             try
                             {
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Node>));
@@ -185,7 +185,7 @@ namespace WinnyProtocolAnalyzer.Data
                     {
                         try
                         {
-                            this.KeyListLock.AcquireReaderLock(-1);
+                            this.KeyListLock.AcquireReaderLock(Timeout.Infinite);
                             try
                             {
                                 XmlSerializer serializer = new XmlSerializer(typeof(List<Key>));
@@ -231,7 +231,7 @@ namespace WinnyProtocolAnalyzer.Data
 
             try
             {
-                this.NodeListLock.AcquireReaderLock(-1);
+                this.NodeListLock.AcquireReaderLock(Timeout.Infinite);
 
                 // Only the first entry with the same domain and port whose LineSpeed is 0 is found
                 // and replaced; entries with a non-zero LineSpeed are kept, so the same endpoint
@@ -260,7 +260,7 @@ namespace WinnyProtocolAnalyzer.Data
                 // change in between. Remove by reference does nothing if x is already gone.
                 try
                 {
-                    this.NodeListLock.AcquireWriterLock(-1);
+                    this.NodeListLock.AcquireWriterLock(Timeout.Infinite);
                     this.NodeList.Remove(x);
                 }
                 finally
@@ -283,7 +283,7 @@ namespace WinnyProtocolAnalyzer.Data
             {
                 try
                 {
-                    this.NodeListLock.AcquireWriterLock(-1);
+                    this.NodeListLock.AcquireWriterLock(Timeout.Infinite);
                     this.NodeList.Add(Node);
                 }
                 finally
@@ -304,7 +304,7 @@ namespace WinnyProtocolAnalyzer.Data
         {
             try
             {
-                this.NodeListLock.AcquireWriterLock(-1);
+                this.NodeListLock.AcquireWriterLock(Timeout.Infinite);
                 this.NodeList.Remove(Node);
             }
             finally
@@ -321,7 +321,7 @@ namespace WinnyProtocolAnalyzer.Data
             // Keys are unique only by Hash; other fields are not compared.
             try
             {
-                this.KeyListLock.AcquireReaderLock(-1);
+                this.KeyListLock.AcquireReaderLock(Timeout.Infinite);
 
                 if (this.KeyList.Exists(
                 delegate(Key key)
@@ -357,7 +357,7 @@ namespace WinnyProtocolAnalyzer.Data
             {
                 try
                 {
-                    this.KeyListLock.AcquireWriterLock(-1);
+                    this.KeyListLock.AcquireWriterLock(Timeout.Infinite);
                     this.KeyList.Add(Key);
                 }
                 finally
@@ -391,7 +391,7 @@ namespace WinnyProtocolAnalyzer.Data
 
             try
             {
-                this.KeyListLock.AcquireWriterLock(-1);
+                this.KeyListLock.AcquireWriterLock(Timeout.Infinite);
                 this.KeyList.AddRange(listMargeKey);
             }
             finally
@@ -410,7 +410,7 @@ namespace WinnyProtocolAnalyzer.Data
         {
             try
             {
-                this.KeyListLock.AcquireWriterLock(-1);
+                this.KeyListLock.AcquireWriterLock(Timeout.Infinite);
                 this.KeyList.Remove(Key);
             }
             finally
@@ -429,7 +429,7 @@ namespace WinnyProtocolAnalyzer.Data
 
             try
             {
-                this.KeyListLock.AcquireReaderLock(-1);
+                this.KeyListLock.AcquireReaderLock(Timeout.Infinite);
                 // Walks from the end, newest first. With 5 keys and iCount 3, the result is
                 // indices 4, 3 and 2; iCount <= 0 gives an empty list.
                 for (int i = 1; (this.KeyList.Count >= i && i <= iCount); i++)
@@ -477,7 +477,7 @@ namespace WinnyProtocolAnalyzer.Data
 
                 try
                 {
-                    this.KeyListLock.AcquireReaderLock(-1);
+                    this.KeyListLock.AcquireReaderLock(Timeout.Infinite);
                     listCaching = this.KeyList.FindAll(
                     delegate(Key key)
                     {
