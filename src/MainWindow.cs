@@ -297,7 +297,7 @@ namespace WinnyProtocolAnalyzer
 											int iRoutePort = BitConverter.ToUInt16(buffer, iOffset);
 											forwardQuery.AddRange(BitConverter.GetBytes((ushort)iRoutePort));
 											iOffset += 2;
-											EndPoint routeEndPoint = new EndPoint(routeAddress, iRoutePort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)) ? true : false);
+											EndPoint routeEndPoint = new EndPoint(routeAddress, iRoutePort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
 											this.AddNodeView(routeEndPoint);
 											this.Data.AddNode(new Node(routeEndPoint));
 										}
@@ -307,7 +307,7 @@ namespace WinnyProtocolAnalyzer
 										int iLastPort = BitConverter.ToUInt16(buffer, iOffset);
 										forwardQuery.AddRange(BitConverter.GetBytes((ushort)remoteNode.EndPoint.Port));
 										iOffset += 2;
-										EndPoint lastEndPoint = new EndPoint(remoteNode.EndPoint.IPAddress, iLastPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)) ? true : false);
+										EndPoint lastEndPoint = new EndPoint(remoteNode.EndPoint.IPAddress, iLastPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
 										this.AddNodeView(lastEndPoint);
 										this.Data.AddNode(new Node(lastEndPoint));
 										if(iRouteCount < 7) {
@@ -334,7 +334,7 @@ namespace WinnyProtocolAnalyzer
 											if(iRoutePort == this.settings.Port) {
 												destination = previousEndPoint;
 											} else {
-												previousEndPoint = new EndPoint(routeAddress, iRoutePort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)) ? true : false);
+												previousEndPoint = new EndPoint(routeAddress, iRoutePort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
 												this.AddNodeView(previousEndPoint);
 												this.Data.AddNode(new Node(previousEndPoint));
 											}
@@ -609,7 +609,7 @@ namespace WinnyProtocolAnalyzer
 			SendMessage1.Add(0x00);
 
 			List<byte> SendMessage2 = new List<byte>();
-			SendMessage2.AddRange(BitConverter.GetBytes((int)12710)); // Protocol Version
+			SendMessage2.AddRange(BitConverter.GetBytes(12710)); // Protocol Version
 			SendMessage2.AddRange(Encoding.Default.GetBytes("Winny Ver2.0b1  ")); // Client Version
 			byte[] TemporaryBytes = SendMessage2.ToArray();
 
@@ -830,7 +830,7 @@ namespace WinnyProtocolAnalyzer
 								if(strTemporary.Contains(":")) {
 									string strIPAddress = strTemporary.Substring(0, strTemporary.IndexOf(":"));
 									int iPort = int.Parse(strTemporary.Substring(strTemporary.IndexOf(":") + 1));
-									EndPoint EndPoint = new EndPoint(strIPAddress, iPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)) ? true : false);
+									EndPoint EndPoint = new EndPoint(strIPAddress, iPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
 									this.AddNodeView(EndPoint);
 									this.Data.AddNode(new Node(EndPoint));
 								}
@@ -865,7 +865,7 @@ namespace WinnyProtocolAnalyzer
 				EndPoint = new EndPoint(
 					IPAddress,
 					iPort,
-					((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)) ? true : false
+					((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true))
 				);
 				AddNodeView(EndPoint);
 
@@ -931,7 +931,7 @@ namespace WinnyProtocolAnalyzer
 						iOffset += 4;
 						int iPort = BitConverter.ToUInt16(aobBuffer, iOffset);
 						iOffset += 2;
-						EndPoint EndPoint = new EndPoint(IPAddress, iPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)) ? true : false);
+						EndPoint EndPoint = new EndPoint(IPAddress, iPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
 						this.AddNodeView(EndPoint);
 						this.Data.AddNode(new Node(EndPoint));
 					}
@@ -939,7 +939,7 @@ namespace WinnyProtocolAnalyzer
 					iOffset += 4;
 					int iPort2 = BitConverter.ToUInt16(aobBuffer, iOffset);
 					iOffset += 2;
-					EndPoint Node2 = new EndPoint(endPoint.IPAddress, iPort2, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)) ? true : false);
+					EndPoint Node2 = new EndPoint(endPoint.IPAddress, iPort2, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
 					this.AddNodeView(Node2);
 					this.Data.AddNode(new Node(Node2));
 					iKeyCount = BitConverter.ToInt16(aobBuffer, iOffset);
@@ -998,7 +998,7 @@ namespace WinnyProtocolAnalyzer
 					Key key = new Key(
 						IPAddress,
 						iPort,
-						((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForKey == true)) ? true : false,
+						((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForKey == true)),
 						iLength,
 						strHash,
 						strName,
@@ -1006,7 +1006,7 @@ namespace WinnyProtocolAnalyzer
 						iBitRate,
 						iReverse,
 						iRegisterDate,
-						( iAttribute == 0 ) ? true : false,
+						iAttribute == 0,
 						iRanking
 					);
 					keyList.Add(key);

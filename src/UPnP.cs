@@ -20,7 +20,7 @@ namespace WinnyProtocolAnalyzer
                 UPnPNAT nat = new UPnPNAT();
                 IStaticPortMappingCollection mappings = nat.StaticPortMappingCollection;
 
-                string@internal = "";
+                string @internal = "";
                 System.Net.IPHostEntry hostEntry = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
                 // The last non-IPv6 address wins, so with several adapters the mapped client may
                 // not be the one that is listening.
@@ -44,7 +44,7 @@ namespace WinnyProtocolAnalyzer
                 }
                 if (!flag)
                 {
-                    IStaticPortMapping staticPortMapping = mappings.Add(Port, "TCP", Port, @internal, true, "Winny Protocol Analyzer (TCP)");
+                    mappings.Add(Port, "TCP", Port, @internal, true, "Winny Protocol Analyzer (TCP)");
                 }
 
                 return 0;
@@ -65,7 +65,7 @@ namespace WinnyProtocolAnalyzer
                 UPnPNAT nat = new UPnPNAT();
                 IStaticPortMappingCollection mappings = nat.StaticPortMappingCollection;
 
-                string@internal = "";
+                string @internal = "";
 
                 System.Net.IPHostEntry hostEntry = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
                 foreach (System.Net.IPAddress ipAddress in hostEntry.AddressList)

@@ -26,7 +26,7 @@ namespace WinnyProtocolAnalyzer.Data
             this.EndPoint = new EndPoint();
             this.Port0 = false;
             this.NAT = false;
-            this.LineSpeed = (float)0.0;
+            this.LineSpeed = 0f;
             // Three empty cluster word slots by default, matching Settings.ClusterWords.
             this.ClusterWords = new string[] { "", "", "" };
         }
@@ -35,7 +35,7 @@ namespace WinnyProtocolAnalyzer.Data
             this.EndPoint = EndPoint;
             this.Port0 = false;
             this.NAT = false;
-            this.LineSpeed = (float)0.0;
+            this.LineSpeed = 0f;
             this.ClusterWords = new string[] { "", "", "" };
         }
         public Node(string IPString, int Port, bool ReverseLookup, bool Port0, float LineSpeed, string[] ClusterWords)
