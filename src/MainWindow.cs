@@ -611,12 +611,12 @@ namespace WinnyProtocolAnalyzer
 			List<byte> SendMessage2 = new List<byte>();
 			SendMessage2.AddRange(BitConverter.GetBytes(12710)); // Protocol Version
 			SendMessage2.AddRange(Encoding.Default.GetBytes("Winny Ver2.0b1  ")); // Client Version
-			byte[] TemporaryBytes = SendMessage2.ToArray();
+			byte[] VersionBytes = SendMessage2.ToArray();
 
-			RC4 TemporaryKey = new RC4(Encoding.Default.GetBytes(@"98789asj"));
-			TemporaryKey.Cipher(TemporaryBytes, TemporaryBytes.Length);
+			RC4 VersionKey = new RC4(Encoding.Default.GetBytes(@"98789asj"));
+			VersionKey.Cipher(VersionBytes, VersionBytes.Length);
 
-			SendMessage1.AddRange(TemporaryBytes);
+			SendMessage1.AddRange(VersionBytes);
 			Network.Write(SendMessage1.ToArray(), stream, writeRC4);
 
 			// Key ready
@@ -666,7 +666,7 @@ namespace WinnyProtocolAnalyzer
 
 			// 0x00 (0x97)
 			int iOffset = 0;
-			byte Temp1 = System.Buffer.GetByte(Ack1, 0);
+			byte Ack1Command = System.Buffer.GetByte(Ack1, 0);
 
 			byte[] Ack2 = Network.Read(stream, readRC4);
 
@@ -676,13 +676,13 @@ namespace WinnyProtocolAnalyzer
 			}
 
 			// 0x01
-			RC4 TemporaryKey2 = new RC4(Encoding.Default.GetBytes(@"98789asj"));
-			byte[] Ack2_2 = new byte[Ack2.Length - 1];
-			System.Buffer.BlockCopy(Ack2, iOffset++, Ack2_2, 0, Ack2_2.Length);
-			TemporaryKey2.Cipher(Ack2_2, Ack2_2.Length);
+			RC4 Ack2Key = new RC4(Encoding.Default.GetBytes(@"98789asj"));
+			byte[] Ack2Body = new byte[Ack2.Length - 1];
+			System.Buffer.BlockCopy(Ack2, iOffset++, Ack2Body, 0, Ack2Body.Length);
+			Ack2Key.Cipher(Ack2Body, Ack2Body.Length);
 
-			int Version = BitConverter.ToInt32(Ack2_2, 0);
-			string ClientVersion = Encoding.Default.GetString(Ack2_2, 4, Ack2_2.Length - 4);
+			int Version = BitConverter.ToInt32(Ack2Body, 0);
+			string ClientVersion = Encoding.Default.GetString(Ack2Body, 4, Ack2Body.Length - 4);
 			if(ClientVersion.Length > 16) {
 				ClientVersion = ClientVersion.Substring(0, 16);
 			}
@@ -789,7 +789,7 @@ namespace WinnyProtocolAnalyzer
 		/// <param name="obj"></param>
 		private void LoadData(object obj)
 		{
-			this.ActivateProggressBar("データロード中...");
+			this.ActivateProgressBar("データロード中...");
 			this.StartButtonState(false);
 			try {
 				foreach(Node Node in this.Data.NodeList) {
@@ -812,7 +812,7 @@ namespace WinnyProtocolAnalyzer
 		{
 			string strPath = (string)obj;
 
-			this.ActivateProggressBar("ノードリスト読み込み中...");
+			this.ActivateProgressBar("ノードリスト読み込み中...");
 			this.StartButtonState(false);
 			
 			try {
@@ -822,14 +822,14 @@ namespace WinnyProtocolAnalyzer
 							byte[] Key = Encoding.Default.GetBytes(@"opiewf6ascxlv");
 							string ReadLine = SR_Noderef.ReadLine();
 							if((string.IsNullOrEmpty(ReadLine) == false) && (ReadLine.StartsWith("@"))) {
-								byte[] Temporary = Utility.HexStringToByteArray(ReadLine.Substring(3));
+								byte[] EndPointBytes = Utility.HexStringToByteArray(ReadLine.Substring(3));
 								Key[0] = Convert.ToByte(ReadLine.Substring(1, 2), 16);
 								RC4 rc4 = new RC4(Key);
-								rc4.Cipher(Temporary, Temporary.Length);
-								string strTemporary = Encoding.Default.GetString(Temporary);
-								if(strTemporary.Contains(":")) {
-									string strIPAddress = strTemporary.Substring(0, strTemporary.IndexOf(":"));
-									int iPort = int.Parse(strTemporary.Substring(strTemporary.IndexOf(":") + 1));
+								rc4.Cipher(EndPointBytes, EndPointBytes.Length);
+								string strEndPoint = Encoding.Default.GetString(EndPointBytes);
+								if(strEndPoint.Contains(":")) {
+									string strIPAddress = strEndPoint.Substring(0, strEndPoint.IndexOf(":"));
+									int iPort = int.Parse(strEndPoint.Substring(strEndPoint.IndexOf(":") + 1));
 									EndPoint EndPoint = new EndPoint(strIPAddress, iPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
 									this.AddNodeView(EndPoint);
 									this.Data.AddNode(new Node(EndPoint));
@@ -935,13 +935,13 @@ namespace WinnyProtocolAnalyzer
 						this.AddNodeView(EndPoint);
 						this.Data.AddNode(new Node(EndPoint));
 					}
-					IPAddress Temporary2 = new IPAddress(BitConverter.ToUInt32(aobBuffer, iOffset));
+					IPAddress lastAddress = new IPAddress(BitConverter.ToUInt32(aobBuffer, iOffset));
 					iOffset += 4;
-					int iPort2 = BitConverter.ToUInt16(aobBuffer, iOffset);
+					int iLastPort = BitConverter.ToUInt16(aobBuffer, iOffset);
 					iOffset += 2;
-					EndPoint Node2 = new EndPoint(endPoint.IPAddress, iPort2, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
-					this.AddNodeView(Node2);
-					this.Data.AddNode(new Node(Node2));
+					EndPoint lastEndPoint = new EndPoint(endPoint.IPAddress, iLastPort, ((this.settings.ReverseResolution == true) || (this.settings.ReverseResolutionOnlyForNode == true)));
+					this.AddNodeView(lastEndPoint);
+					this.Data.AddNode(new Node(lastEndPoint));
 					iKeyCount = BitConverter.ToInt16(aobBuffer, iOffset);
 					iOffset += 2;
 
@@ -969,10 +969,10 @@ namespace WinnyProtocolAnalyzer
 					System.Buffer.BlockCopy(aobBuffer, iOffset, hashBytes, 0, hashBytes.Length);
 					string strHash = Utility.ByteArrayToHexString(hashBytes);
 					iOffset += 16;
-					int iLength2 = aobBuffer[iOffset++];
+					int iNameLength = aobBuffer[iOffset++];
 					RC4 rc4 = new RC4(new byte[] { aobBuffer[iOffset++] });
 					iOffset++;
-					byte[] strBytes = new byte[iLength2];
+					byte[] strBytes = new byte[iNameLength];
 					System.Buffer.BlockCopy(aobBuffer, iOffset, strBytes, 0, strBytes.Length);
 					rc4.Cipher(strBytes, strBytes.Length);
 					string strName = Utility.ValidFileName(Encoding.Default.GetString(strBytes));
@@ -1107,11 +1107,11 @@ namespace WinnyProtocolAnalyzer
 
 		delegate void ActivateProgressBarDelegate(string sStatus);
 
-		private void ActivateProggressBar(string sStatus)
+		private void ActivateProgressBar(string sStatus)
 		{
 			if(this.InvokeRequired) {
 				try {
-					this.Invoke(new ActivateProgressBarDelegate(ActivateProggressBar), new object[] { sStatus });
+					this.Invoke(new ActivateProgressBarDelegate(ActivateProgressBar), new object[] { sStatus });
 				} catch {
 				}
 				return;
@@ -1595,7 +1595,7 @@ namespace WinnyProtocolAnalyzer
 				e.Cancel = true;
 				return;
 			}
-			ActivateProggressBar("終了処理中...");
+			ActivateProgressBar("終了処理中...");
 			this.Stop();
 			enable = false;
 			UPnP.RemovePortMapping(this.settings.Port);
@@ -1631,7 +1631,7 @@ namespace WinnyProtocolAnalyzer
 				return;
 			}
 			if(this.analyzing == false) {
-				this.ActivateProggressBar("解析中");
+				this.ActivateProgressBar("解析中");
 				this.StartButton.Text = "停止(&S)";
 				this.ノードリストの読み込みRToolStripMenuItem.Enabled = false;
 				this.AddLog("解析開始");

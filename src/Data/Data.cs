@@ -377,7 +377,7 @@ namespace WinnyProtocolAnalyzer.Data
         /// <returns>0: success</returns>
         public int AddKey(List<Key> Keys)
         {
-            List<Key> listMargeKey = new List<Key>();
+            List<Key> listMergeKey = new List<Key>();
 
             // Each key is checked only against the stored list, not against the others in this
             // batch, so duplicate Hashes within Keys are all added.
@@ -385,14 +385,14 @@ namespace WinnyProtocolAnalyzer.Data
             {
                 if (this.KeyListConsistency(key) == true)
                 {
-                    listMargeKey.Add(key);
+                    listMergeKey.Add(key);
                 }
             }
 
             try
             {
                 this.KeyListLock.AcquireWriterLock(Timeout.Infinite);
-                this.KeyList.AddRange(listMargeKey);
+                this.KeyList.AddRange(listMergeKey);
             }
             finally
             {
