@@ -91,13 +91,13 @@ namespace WinnyProtocolAnalyzer
             stream.Write(aobPacket, 0, aobPacket.Length);
 
             //receiver & server -> sender & server
-            byte[] aobSize = new byte[6];
+            byte[] aobReadPacket = new byte[6];
 
             int iTotalReceive = 0;
             int iReceive = 0;
-            while (iTotalReceive < aobSize.Length)
+            while (iTotalReceive < aobReadPacket.Length)
             {
-                iReceive = stream.Read(aobSize, iTotalReceive, aobSize.Length - iTotalReceive);
+                iReceive = stream.Read(aobReadPacket, iTotalReceive, aobReadPacket.Length - iTotalReceive);
 
                 if (iReceive == 0) { throw new Exception("転送接続からデータを読み取れません: 既存の接続はリモート ホストに強制的に切断されました。"); }
 
@@ -105,7 +105,7 @@ namespace WinnyProtocolAnalyzer
             }
 
             byte[] aobReadKey = new byte[4];
-            System.Buffer.BlockCopy(aobSize, 2, aobReadKey, 0, aobReadKey.Length);
+            System.Buffer.BlockCopy(aobReadPacket, 2, aobReadKey, 0, aobReadKey.Length);
 
             readRC4 = new RC4(aobReadKey);
         }

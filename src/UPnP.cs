@@ -32,17 +32,17 @@ namespace WinnyProtocolAnalyzer
                     }
                 }
 
-                bool flag = false;
+                bool exists = false;
                 foreach (IStaticPortMapping item in mappings)
                 {
                     // A mapping only counts as ours when port, client, description and protocol
                     // all match, which avoids adding a duplicate.
                     if (item.ExternalPort == Port && item.InternalPort == Port && item.InternalClient == @internal && item.Description == "Winny Protocol Analyzer (TCP)" && item.Protocol == "TCP")
                     {
-                        flag = true;
+                        exists = true;
                     }
                 }
-                if (!flag)
+                if (!exists)
                 {
                     mappings.Add(Port, "TCP", Port, @internal, true, "Winny Protocol Analyzer (TCP)");
                 }
@@ -75,15 +75,15 @@ namespace WinnyProtocolAnalyzer
                         @internal = ipAddress.ToString();
                     }
                 }
-                bool flag = false;
+                bool exists = false;
                 foreach (IStaticPortMapping item in mappings)
                 {
                     if (item.ExternalPort == Port && item.InternalPort == Port && item.InternalClient == @internal && item.Description == "Winny Protocol Analyzer (TCP)" && item.Protocol == "TCP")
                     {
-                        flag = true;
+                        exists = true;
                     }
                 }
-                if (flag)
+                if (exists)
                 {
                     mappings.Remove(Port, "TCP");
                 }
